@@ -18,7 +18,6 @@ using System.Runtime.InteropServices;
 
 namespace Wired_In
 {
-    public delegate void SettingsDialogClosedDelegate (bool presetChanged, List<SignButton> buttons);
     /// <summary>
     /// Interaction logic for SettingsDialog.xaml
     /// </summary>
@@ -47,7 +46,7 @@ namespace Wired_In
         /// <summary>
         /// A missing or unreadable saved list falls back to the default presets.
         /// </summary>
-        private List<SignButton> getButtons()
+        internal static List<SignButton> getButtons()
         {
             try
             {
@@ -114,7 +113,8 @@ namespace Wired_In
         {
             if (response is Info)
             {
-                connectedSignsList.Items.Add(response);
+                // Runs on the serial port's thread, so the list is filled through the dispatcher.
+                Dispatcher.Invoke(() => connectedSignsList.Items.Add(response));
             }
         }
 

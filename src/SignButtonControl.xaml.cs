@@ -9,10 +9,6 @@ using Wired_In.model;
 namespace Wired_In
 {
     /// <summary>
-    /// The int action is one of the BUTTON_ACTION constants below.
-    /// </summary>
-    public delegate void ButtonAction(SignButtonControl source, SignButton signButton, int action);
-    /// <summary>
     /// Interaction logic for SignButtonControl.xaml
     /// </summary>
     public partial class SignButtonControl : UserControl

@@ -6,7 +6,6 @@ using System.Threading;
 
 namespace Wired_In
 {
-    public delegate void ConnectionAvailableDelegate(Connection connection, AbstractResponse info);
     class WiredInScanner
     {
         List<Connection> availableConnections = new List<Connection>();
