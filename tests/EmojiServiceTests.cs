@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Wired_In.Properties;
 using Wired_In.services;
 using Xunit;
 
@@ -21,6 +22,7 @@ namespace Wired_In.Tests
         [Fact]
         public void keepsRecentEmojiMostRecentFirstAndOnce()
         {
+            Settings.Default.recentEmoji = "";
             EmojiService service = new EmojiService();
             Assert.True(service.recentEmojiChanged());
 
@@ -31,8 +33,7 @@ namespace Wired_In.Tests
 
             List<string> recent = service.getRecentEmojiList();
             Assert.False(service.recentEmojiChanged());
-            Assert.Equal(new[] { "🌸", "🎧" }, recent.GetRange(0, 2));
-            Assert.Single(recent, "🌸");
+            Assert.Equal(new[] { "🌸", "🎧" }, recent);
         }
     }
 }
