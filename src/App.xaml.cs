@@ -56,7 +56,7 @@ namespace Wired_In
             TrayIconUtils.addTrayIcon(); // create tray icon
 
             // The controller starts on a worker thread so the sign search does not block the UI.
-            Thread workerThread = new Thread(this.initController); // create thread that finds the sign
+            Thread workerThread = new Thread(this.initController) { IsBackground = true }; // create thread that finds the sign
             workerThread.Start();
         }
 

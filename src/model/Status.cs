@@ -58,6 +58,7 @@ namespace Wired_In.model {
                     if (rgb.Length == 3) {
                         validColor = true;
                         color = new Color {
+                            A = 255,
                             R = Byte.Parse(rgb[0]),
                             G = Byte.Parse(rgb[1]),
                             B = Byte.Parse(rgb[2])
