@@ -84,11 +84,13 @@ namespace Wired_In
                 currentConnection = this;
             }
             string buffer;
+            String rest = "";
 
             SerialPort sp = (SerialPort)sender;
             buffer = sp.ReadExisting();
 
-            // Text after the last ';' in a chunk is dropped. Example: "$c:1;$c:" becomes "$c:1;".
+            // Text after the last ';' in a chunk waits for the next chunk. Example: "$c:1;$c:" is
+            // handled as "$c:1;" and "$c:" waits.
             // The loop never checks index 0.
             if (!buffer.EndsWith(";"))
             {
@@ -96,26 +98,27 @@ namespace Wired_In
                 {
                     if (buffer[i] == ';' && i < buffer.Length)
                     {
+                        rest = buffer.Substring(i + 1);
                         buffer = buffer.Substring(0, i + 1);
                         break;
                     }
                 }
             }
 
-            // A chunk starting with '$' begins a new reply. Any earlier partial text is dropped
-            // once the reply is complete.
+            // A chunk starting with '$' begins a new reply, and any earlier partial text is
+            // dropped.
             if (buffer.StartsWith("$"))
             {
                 if (!buffer.EndsWith(";"))
                 {
-                    lastResponse += buffer;
+                    lastResponse = buffer;
                     return;
                 }
                 else
                 {
-                    // we ensure lastResponse is empty since we have received 
-                    // a terminator ';'
-                    lastResponse = ""; 
+                    // we ensure lastResponse holds only what followed the last
+                    // terminator ';'
+                    lastResponse = rest;
                 }
             }
             else {
@@ -127,19 +130,20 @@ namespace Wired_In
                     return;
                 }
                 buffer = lastResponse;
-                lastResponse = "";
+                lastResponse = rest;
             }
 
             try
             {
-                // The first prefix match that parses to non-null is dispatched. With no subscriber
-                // nothing is dispatched and status is not updated. Parse and handler exceptions
-                // are swallowed.
+                // Each reply goes to the first prefix match that parses to non-null. With no
+                // subscriber nothing is dispatched and status is not updated. Parse and handler
+                // exceptions are swallowed, with the replies after them.
+                foreach (String reply in buffer.Split(';'))
                 foreach (KeyValuePair<String, AbstractResponse> p in validators)
                 {
-                    if (buffer.StartsWith(p.Key))
+                    if (reply.StartsWith(p.Key))
                     {
-                        AbstractResponse resp = p.Value.parse(buffer);
+                        AbstractResponse resp = p.Value.parse(reply + ";");
                         if (resp != null && DataReceived != null)
                         {
                             if (resp is model.Status)
@@ -147,7 +151,7 @@ namespace Wired_In
                                 status = resp as model.Status;
                             }
                             DataReceived(resp, this);
-                            return;
+                            break;
                         }
                     }
                 }

@@ -38,13 +38,14 @@ namespace Wired_In
 
         /// <summary>
         /// Handlers go on the application's main window so clicks, keys and deactivation outside
-        /// the popup can close it. If there is no main window yet, none are attached.
+        /// the popup can close it, once. If there is no main window yet, none are attached.
         /// </summary>
         private void controlLoaded(object sender, RoutedEventArgs e)
         {
             Window window = Application.Current.MainWindow;
             if (window != null)
             {
+                this.Loaded -= controlLoaded;
                 window.PreviewMouseDown += mainWindowPreviewMouseDown;
                 window.Deactivated += mainWindowDeactivated;
                 window.PreviewKeyDown += mainWindowPreviewKeyDown;
@@ -178,7 +179,10 @@ namespace Wired_In
         {
             Image image = (Image)newTab.Header;
             String originalResourceName = (String)image.Tag;
-            image.Source = ImageUtilities.CreateBitmapSourceFromGdiBitmap((System.Drawing.Bitmap) Properties.Resources.ResourceManager.GetObject(originalResourceName + postfix));
+            using (System.Drawing.Bitmap bitmap = (System.Drawing.Bitmap) Properties.Resources.ResourceManager.GetObject(originalResourceName + postfix))
+            {
+                image.Source = ImageUtilities.CreateBitmapSourceFromGdiBitmap(bitmap);
+            }
         }
 
         private void tabSelectionChanged(object sender, SelectionChangedEventArgs e)

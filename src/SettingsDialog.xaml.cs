@@ -87,7 +87,11 @@ namespace Wired_In
 
         private void settingsDialogClosed(object sender, EventArgs e)
         {
-
+            Connection connection = Connection.CurrentConnection;
+            if (connection != null)
+            {
+                connection.DataReceived -= new DataReceivedDelegate(connectionDataReceived);
+            }
         }
 
         private void populateValues()
@@ -99,7 +103,7 @@ namespace Wired_In
             {
                 brightnesSlider.Value = connection.Brightness;
                 // Replies to the version request arrive through this handler and fill the
-                // connected signs list; dialogClosed detaches it again.
+                // connected signs list; closing the dialog detaches it again.
                 connection.DataReceived += new DataReceivedDelegate(connectionDataReceived);
                 connection.requestVersion();
             }

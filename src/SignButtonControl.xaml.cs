@@ -126,6 +126,7 @@ namespace Wired_In
             if (mouseDown && e.ChangedButton == MouseButton.Left && ButtonAction != null) {
                 ButtonAction(this, signButton, BUTTON_ACTION_SELECT);
             }
+            mouseDown = false;
         }
 
         private void signButtonControlMouseDown(object sender, MouseButtonEventArgs e)

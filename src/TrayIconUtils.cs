@@ -119,7 +119,7 @@ namespace Wired_In
                 String text = menuItem.Text;
                 if (text == "Open")
                 {
-                    Application.Current.MainWindow.Visibility = Visibility.Visible;
+                    showMainWindow();
                 }
                 else if (text == "Exit")
                 {

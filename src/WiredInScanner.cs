@@ -33,7 +33,7 @@ namespace Wired_In
                     try
                     {
                         Connection c = SerialPortManager.getConnection(port);
-                        availableConnections.Add(c);
+                        lock (availableConnections) availableConnections.Add(c);
                         c.DataReceived += new DataReceivedDelegate(this.dataReceived);
                         c.requestVersion();
 	                } catch (Exception e)
@@ -52,16 +52,19 @@ namespace Wired_In
                     break;
                 }
 
-                for (int i = 0; i < availableConnections.Count; i++)
+                lock (availableConnections)
                 {
-                    Connection c  = availableConnections[i];
-                    try
+                    for (int i = 0; i < availableConnections.Count; i++)
                     {
-                        c.tryOpen();
-                        c.requestVersion();
-                    } catch(Exception e)
-                    {
+                        Connection c  = availableConnections[i];
+                        try
+                        {
+                            c.tryOpen();
+                            c.requestVersion();
+                        } catch(Exception e)
+                        {
 
+                        }
                     }
                 }
 
@@ -75,12 +78,15 @@ namespace Wired_In
                 foreach (string port in ports)
                 {
                     bool found = false;
-                    for (int j = 0; j < availableConnections.Count; j++)
+                    lock (availableConnections)
                     {
-                        if (availableConnections[j].Port == port)
+                        for (int j = 0; j < availableConnections.Count; j++)
                         {
-                            found = true;
-                            break;
+                            if (availableConnections[j].Port == port)
+                            {
+                                found = true;
+                                break;
+                            }
                         }
                     }
                     if (!found)
@@ -88,7 +94,7 @@ namespace Wired_In
                         try
                         {
                             Connection c = SerialPortManager.getConnection(port);
-                            availableConnections.Add(c);
+                            lock (availableConnections) availableConnections.Add(c);
                             c.DataReceived += new DataReceivedDelegate(this.dataReceived);
                             c.requestVersion();
                         }
@@ -110,17 +116,20 @@ namespace Wired_In
 
         private void closeInvalidConnections() {
             Thread.Sleep(10000);
-            for (int i = 0; i < availableConnections.Count; i++)
+            lock (availableConnections)
             {
-
-                Connection connection = availableConnections[i];
-                if (!connection.isValid())
+                for (int i = 0; i < availableConnections.Count; i++)
                 {
-                    connection.close();
-                }
-            }
 
-            availableConnections.Clear();
+                    Connection connection = availableConnections[i];
+                    if (!connection.isValid())
+                    {
+                        connection.close();
+                    }
+                }
+
+                availableConnections.Clear();
+            }
         }
 
         /// <summary>
@@ -134,7 +143,7 @@ namespace Wired_In
                 ConnectionAvailable(connection, response);
             }
             connection.DataReceived -= new DataReceivedDelegate(this.dataReceived);
-            availableConnections.Remove(connection);
+            lock (availableConnections) availableConnections.Remove(connection);
         }
     }
 }

@@ -37,6 +37,7 @@ namespace Wired_In.model {
 
             set {
                 color = value;
+                brush = null;
                 colorValues[0] = color.R;
                 colorValues[1] = color.G;
                 colorValues[2] = color.B;
@@ -45,8 +46,8 @@ namespace Wired_In.model {
 
         public Brush Brush {
             get {
-                // Created once and frozen, so the brush can be shared across threads and bindings
-                // without copies.
+                // Created on the first read after each colour change and frozen, so the brush can
+                // be shared across threads and bindings without copies.
                 if (brush is null) {
                     brush = new SolidColorBrush(Color);
                     brush.Freeze();
@@ -88,7 +89,11 @@ namespace Wired_In.model {
         /// Id are equal.
         /// </summary>
         public override bool Equals(object obj) {
-            return id == ((SignButton)obj).Id;
+            return obj is SignButton && id == ((SignButton)obj).Id;
+        }
+
+        public override int GetHashCode() {
+            return id;
         }
     }
 }

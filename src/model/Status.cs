@@ -48,6 +48,7 @@ namespace Wired_In.model {
             if (data != null && data.StartsWith("$c:")) {
                 //$c:%d,%d,%d/o:%d/b:%d; RED,GREEN,BLUE,ON|OFF,BRIGHTNESS
                 data = data.Substring(3);
+                brightness = 0;
                 int i = data.IndexOf("/");
                 if (i > 0) {
                     string[] rgb = data.Substring(0, i).Split(',');
