@@ -188,16 +188,15 @@ namespace Wired_In
             // stored below.
             if (shortcut.Length != 0)
             {
-                int virtualKey = (int)key;
                 // Fix virtual key for numpad operators, OEM keys, etc.
-                if ((virtualKey >= 84 && virtualKey <= 89) || virtualKey >= 140)
+                if ((key >= Key.Multiply && key <= Key.Divide) || key >= Key.Oem1)
                 {
-                    char ch = Convert.ToChar(MapVirtualKey((uint)KeyInterop.VirtualKeyFromKey(key), (uint)2));
+                    char ch = Convert.ToChar(MapVirtualKey((uint)KeyInterop.VirtualKeyFromKey(key), 2));
                     shortcut.Append(ch);
                 }
                 else
                 {
-                    shortcut.Append((key).ToString());
+                    shortcut.Append(key.ToString());
                 }
 
 
@@ -290,14 +289,14 @@ namespace Wired_In
         private void okButtonClick(object sender, RoutedEventArgs e)
         {
             bool shortcutsValid = true;
-            String offendeer = null;
+            String offender = null;
             foreach (SignButton sb1 in SignPresets)
             {
                 foreach (SignButton sb2 in SignPresets)
                 {
                     if (sb1.Shortcut != null && sb1 != sb2 && String.Equals(sb1.Shortcut, sb2.Shortcut))
                     {
-                        offendeer = sb1.Shortcut;
+                        offender = sb1.Shortcut;
                         shortcutsValid = false;
                         break;
                     }
@@ -310,7 +309,7 @@ namespace Wired_In
 
             if (!shortcutsValid)
             {
-                System.Windows.MessageBox.Show(offendeer + " shortcut is duplicated! ", "WiredIn");
+                System.Windows.MessageBox.Show(offender + " shortcut is duplicated! ", "WiredIn");
                 return;
             }
 
