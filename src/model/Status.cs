@@ -69,44 +69,44 @@ namespace Wired_In.model {
                     }
                    
                     //New
-                    int k2 = data.IndexOf("/on:", i);
+                    int onIndex = data.IndexOf("/on:", i);
                     bool onFlag = false;
-                    if (k2 > 0) {
-                        if (data.Length > k2 + 4) {
+                    if (onIndex > 0) {
+                        if (data.Length > onIndex + 4) {
                             // Only the single character after "/on:" is read; anything but '1'
                             // means off.
-                            onFlag = data[k2 + 4] == '1' ? true: false;
+                            onFlag = data[onIndex + 4] == '1';
                         }
-                        int l2 = data.IndexOf("/brt:");
-                        if (l2 > 0) {
-                            int l3 = data.IndexOf('/', l2 + 3);
-                            if (l3 == -1) {
+                        int brightnessIndex = data.IndexOf("/brt:");
+                        if (brightnessIndex > 0) {
+                            int brightnessEnd = data.IndexOf('/', brightnessIndex + 3);
+                            if (brightnessEnd == -1) {
                                 // With no following '/', the last character is treated as a
                                 // terminator and skipped. For "10,20,30/on:1/brt:128;" the
                                 // brightness is "128".
-                                l3 = data.Length - 1;
+                                brightnessEnd = data.Length - 1;
                             }
-                            brightness = Int16.Parse(data.Substring(l2 + 5, l3 - l2 - 5).Trim());
+                            brightness = Int16.Parse(data.Substring(brightnessIndex + 5, brightnessEnd - brightnessIndex - 5).Trim());
                         }
                     } else {
                         //OLD
-                        k2 = data.IndexOf("/o:");
-                        if (k2 > 0) {
-                            if (data.Length > k2 + 3) {
-                                int l = data.IndexOf('/', k2 + 2);
-                                if (l > 0) {
+                        onIndex = data.IndexOf("/o:");
+                        if (onIndex > 0) {
+                            if (data.Length > onIndex + 3) {
+                                int onEnd = data.IndexOf('/', onIndex + 2);
+                                if (onEnd > 0) {
                                     // The old on flag is read only when another '/' follows it;
                                     // otherwise it stays off.
-                                    onFlag = data.Substring(k2 + 3, l - k2 - 3).Trim() == "1"? true: false;
+                                    onFlag = data.Substring(onIndex + 3, onEnd - onIndex - 3).Trim() == "1";
                                 }
                             }
-                            int l2 = data.IndexOf("/b:");
-                            if (l2 > 0) {
-                                int l3 = data.IndexOf('/', l2 + 2);
-                                if (l3 == -1) {
-                                    l3 = data.Length - 1;
+                            int brightnessIndex = data.IndexOf("/b:");
+                            if (brightnessIndex > 0) {
+                                int brightnessEnd = data.IndexOf('/', brightnessIndex + 2);
+                                if (brightnessEnd == -1) {
+                                    brightnessEnd = data.Length - 1;
                                 }
-                                brightness = Int16.Parse(data.Substring(l2 + 3, l3 - l2 - 3).Trim());
+                                brightness = Int16.Parse(data.Substring(brightnessIndex + 3, brightnessEnd - brightnessIndex - 3).Trim());
                             }
                         } else {
                             // Without either on marker the reply is rejected even if the colour
