@@ -20,10 +20,9 @@ namespace Wired_In
                 String[] args = e.Args;
                 // "--startup" launches exit at once unless auto-start is enabled, otherwise run
                 // hidden in the tray.
-                if (args != null && args.Length > 0 && e.Args[0] == "--startup")
+                if (args != null && args.Length > 0 && args[0] == "--startup")
                 {
-                    bool autoStart = global::Wired_In.Properties.Settings.Default.autoStart;
-                    if (!autoStart)
+                    if (!global::Wired_In.Properties.Settings.Default.autoStart)
                     {
                         Application.Current.Shutdown();
                         return;

@@ -48,9 +48,9 @@ namespace Wired_In
         {
             try
             {
-                WiredInScanner conn = new WiredInScanner();
-                conn.ConnectionAvailable += wiredInConnectionAvailable;
-                conn.scanForConnection();
+                WiredInScanner scanner = new WiredInScanner();
+                scanner.ConnectionAvailable += wiredInConnectionAvailable;
+                scanner.scanForConnection();
             }
             catch (Exception)
             {

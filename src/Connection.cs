@@ -96,7 +96,7 @@ namespace Wired_In
             {
                 for (int i = buffer.Length - 1; i > 0; i--)
                 {
-                    if (buffer[i] == ';' && i < buffer.Length)
+                    if (buffer[i] == ';')
                     {
                         rest = buffer.Substring(i + 1);
                         buffer = buffer.Substring(0, i + 1);

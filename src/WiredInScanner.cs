@@ -109,8 +109,8 @@ namespace Wired_In
 
             // Leftover ports are closed on a separate thread after a 10 s delay, so late replies
             // can still arrive.
-            Thread closeInvalidConnections = new Thread(this.closeInvalidConnections);
-            closeInvalidConnections.Start();
+            Thread closeThread = new Thread(this.closeInvalidConnections);
+            closeThread.Start();
         }
 
 
